@@ -1,0 +1,17 @@
+using XLabs.Forms.Mvvm;
+using Xamarin.Forms;
+
+namespace ZalroVel
+{
+    /// <summary>
+    /// Root view model with no state of its own.
+    /// </summary>
+    public class RootVM : ViewModel
+    {
+        public RootVM()
+        {
+
+
+        }
+    }
+}

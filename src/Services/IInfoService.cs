@@ -1,0 +1,9 @@
+namespace ZalroVel.Services
+{
+    public interface IInfoService
+    {
+        string GetVersion();
+
+        bool IsFirstRun();
+    }
+}

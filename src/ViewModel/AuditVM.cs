@@ -1,0 +1,60 @@
+using Xamarin.Forms;
+using ZalroVel.Models;
+using XLabs;
+using ZalroVel.Services;
+using Acr.UserDialogs;
+
+namespace ZalroVel.ViewModel
+{
+    /// <summary>
+    /// Activity log view model: exposes the log both as a file address for a web view and as plain
+    /// text.
+    /// </summary>
+    public class AuditVM : BaseVM
+    {
+        private WebViewSource webViewSource
+        {
+            get;
+            set;
+        }
+
+        public WebViewSource WebViewSource
+        {
+            get
+            {
+                return webViewSource;
+            }
+            set
+            {
+                webViewSource = value;
+                this.NotifyPropertyChanged("WebViewSource");
+            }
+        }
+
+        string logMessages;
+
+        public string LogMessages
+        {
+            get
+            {
+                return logMessages;
+            }
+            set
+            {
+                logMessages = value;
+                this.NotifyPropertyChanged("LogMessages");
+            }
+        }
+
+        public AuditVM(ILoggingService loggingService)
+        {
+            UrlWebViewSource urlSource;
+
+            urlSource = new UrlWebViewSource ();
+            urlSource.Url = "file://" + loggingService.GetLogFilePath ();
+
+            WebViewSource = urlSource;
+            LogMessages = loggingService.GetLogMessages();
+        }
+    }
+}
