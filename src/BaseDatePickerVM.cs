@@ -84,11 +84,11 @@ namespace ZalroVel
 				// The date part is ignored because only TimeOfDay is kept.
 				var whenToUse = new DateTime(2000,1,1,9,0,0);
 				switch (DatePickerArgs.DefaultWhen) {
-				case SRPickerOptions.DateTime_Start_Of_Day:
+				case SRDatePickerDefaultWhen.StartOfDay:
 					whenToUse = new DateTime (2000, 1, 1, 9, 0, 0);
 					break;
 
-				case SRPickerOptions.DateTime_End_Of_Day:
+				case SRDatePickerDefaultWhen.EndOfDay:
 				default:
 					whenToUse = new DateTime (2000, 1, 1, 17, 0, 0);
 					break;

@@ -7,7 +7,6 @@ using ZalroVel.Controls;
 using Acr.UserDialogs;
 using System.Linq;
 using ZalroVel.Models;
-using ZalroVel.Module;
 
 namespace ZalroVel
 {

@@ -11,7 +11,7 @@ namespace ZalroVel
     /// Base for screen view models: creates pages through ViewFactory, loads their data before they
     /// are shown, and routes navigation to the phone stack or the tablet detail pane.
     /// </summary>
-    public class BaseVM : ViewModel
+    public class BaseVM : XLabs.Forms.Mvvm.ViewModel
     {
         public object View { get; set; }
         /// <summary>

@@ -6,7 +6,7 @@ namespace ZalroVel
     /// <summary>
     /// Root view model with no state of its own.
     /// </summary>
-    public class RootVM : ViewModel
+    public class RootVM : XLabs.Forms.Mvvm.ViewModel
     {
         public RootVM()
         {

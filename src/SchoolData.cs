@@ -20,7 +20,7 @@ namespace ZalroVel
         /// that relative paths such as "api/v1/site/find" are appended rather than replacing the
         /// last path segment.
         /// </summary>
-        private string ApiUri = "https://api.schoolpay.example/";
+        private string ApiUri = Environment.GetEnvironmentVariable("ZALROVEL_API_URI") ?? "https://api.schoolpay.example/";
 
         public SchoolData()
         {
@@ -1135,6 +1135,377 @@ namespace ZalroVel
         public decimal BalanceAmt { get; set; }
 
         public NotificationBalanceRequest()
+        {
+        }
+    }
+
+    public class NotificationBalanceResponse : ApiResponse
+    {
+        public NotificationBalanceResponse()
+        {
+        }
+    }
+
+    public class MessageListRequest : SecureRequest
+    {
+        public string ProfileId { get; set; }
+
+        public string AuthKey { get; set; }
+
+        public string AccountId { get; set; }
+
+        public MessageListRequest()
+        {
+        }
+    }
+
+    public class MessageListResponse : ApiResponse
+    {
+        public MessageListResponse()
+        {
+        }
+
+        public System.Collections.Generic.List<MessageData> Messages { get; set; }
+    }
+
+    public class AddMessageRequest : SecureRequest
+    {
+        public string ProfileId { get; set; }
+
+        public string AuthKey { get; set; }
+
+        public string AccountId { get; set; }
+
+        public int Type { get; set; }
+
+        public string Message { get; set; }
+
+        public AddMessageRequest()
+        {
+        }
+    }
+
+    public class AddMessageResponse : ApiResponse
+    {
+        public AddMessageResponse()
+        {
+        }
+    }
+
+    public class RemoveMessageRequest : SecureRequest
+    {
+        public string ProfileId { get; set; }
+
+        public string AuthKey { get; set; }
+
+        public string AccountId { get; set; }
+
+        public long MessageId { get; set; }
+
+        public RemoveMessageRequest()
+        {
+        }
+    }
+
+    public class RemoveMessageResponse : ApiResponse
+    {
+        public RemoveMessageResponse()
+        {
+        }
+    }
+
+    public class ProhibitedItemsListRequest : SecureRequest
+    {
+        public string ProfileId { get; set; }
+
+        public string AuthKey { get; set; }
+
+        public string AccountId { get; set; }
+
+        public ProhibitedItemsListRequest()
+        {
+        }
+    }
+
+    public class ProhibitedItemsListResponse : ApiResponse
+    {
+        public ProhibitedItemsListResponse()
+        {
+        }
+
+        public System.Collections.Generic.List<ProhibitedItemData> ProhibitedItems { get; set; }
+    }
+
+    /// <summary>
+    /// Used for both the add and the remove post; ProhibitedItems holds the item ids of that post.
+    /// </summary>
+    public class ModifyProhibitedItemsRequest : SecureRequest
+    {
+        public string ProfileId { get; set; }
+
+        public string AuthKey { get; set; }
+
+        public string AccountId { get; set; }
+
+        public System.Collections.Generic.List<int> ProhibitedItems { get; set; }
+
+        public ModifyProhibitedItemsRequest()
+        {
+        }
+    }
+
+    public class ModifyProhibitedItemsResponse : ApiResponse
+    {
+        public ModifyProhibitedItemsResponse()
+        {
+        }
+    }
+
+    public class PaymentRequest : SecureRequest
+    {
+        public string AccountNumber { get; set; }
+
+        public string CardType { get; set; }
+
+        public string CardName { get; set; }
+
+        public string CardNumber { get; set; }
+
+        public string CardCVC { get; set; }
+
+        public string CardExpiryMonth { get; set; }
+
+        public string CardExpiryYear { get; set; }
+
+        public decimal PaymentAmt { get; set; }
+
+        public PaymentRequest()
+        {
+        }
+    }
+
+    /// <summary>
+    /// The card processor's receipt for a charge.
+    /// </summary>
+    public class PaymentResponse : ApiResponse
+    {
+        public PaymentResponse()
+        {
+        }
+
+        public string ReceiptNo { get; set; }
+
+        public decimal PaymentAmt { get; set; }
+
+        public DateTime PaymentDateTime { get; set; }
+    }
+
+    public class SchoolPaymentRequest : SecureRequest
+    {
+        public string ProfileId { get; set; }
+
+        public string AuthKey { get; set; }
+
+        public string AccountId { get; set; }
+
+        public string ReceiptNo { get; set; }
+
+        public decimal PaymentAmt { get; set; }
+
+        public DateTime PaymentDateTime { get; set; }
+
+        public SchoolPaymentRequest()
+        {
+        }
+    }
+
+    public class SchoolPaymentResponse : ApiResponse
+    {
+        public SchoolPaymentResponse()
+        {
+        }
+    }
+
+    public class AutoPaymentRequest : SecureRequest
+    {
+        public string AccountNumber { get; set; }
+
+        public string CardType { get; set; }
+
+        public string CardName { get; set; }
+
+        public string CardNumber { get; set; }
+
+        public string CardCVC { get; set; }
+
+        public string CardExpiryMonth { get; set; }
+
+        public string CardExpiryYear { get; set; }
+
+        public decimal PaymentAmt { get; set; }
+
+        public DateTime? StartDate { get; set; }
+
+        /// <summary>
+        /// The plan's period id as text; "0" stops the plan.
+        /// </summary>
+        public string Interval { get; set; }
+
+        public decimal LowBalanceAmt { get; set; }
+
+        public AutoPaymentRequest()
+        {
+        }
+    }
+
+    public class AutoPaymentResponse : ApiResponse
+    {
+        public AutoPaymentResponse()
+        {
+        }
+    }
+
+    public class PaymentDetailRequest : SecureRequest
+    {
+        public string AccountNumber { get; set; }
+
+        public PaymentDetailRequest()
+        {
+        }
+    }
+
+    /// <summary>
+    /// The account's payment plan, Interval 0 when there is none, and its BPay details.
+    /// </summary>
+    public class PaymentDetailResponse : ApiResponse
+    {
+        public PaymentDetailResponse()
+        {
+        }
+
+        public int Interval { get; set; }
+
+        public DateTime? StartDate { get; set; }
+
+        public decimal PaymentAmt { get; set; }
+
+        public decimal LowBalanceAmt { get; set; }
+
+        public string BPayBillerCode { get; set; }
+
+        public long BPayReference { get; set; }
+    }
+
+    public class MenuListRequest : SecureRequest
+    {
+        public string ProfileId { get; set; }
+
+        public string AuthKey { get; set; }
+
+        public string AccountId { get; set; }
+
+        public MenuListRequest()
+        {
+        }
+    }
+
+    public class MenuListResponse : ApiResponse
+    {
+        public MenuListResponse()
+        {
+        }
+
+        public System.Collections.Generic.List<MenuData> Menus { get; set; }
+    }
+
+    public class MenuItemsRequest : SecureRequest
+    {
+        public string ProfileId { get; set; }
+
+        public string AuthKey { get; set; }
+
+        public string AccountId { get; set; }
+
+        public string MenuId { get; set; }
+
+        public MenuItemsRequest()
+        {
+        }
+    }
+
+    public class MenuItemsResponse : ApiResponse
+    {
+        public MenuItemsResponse()
+        {
+        }
+
+        public System.Collections.Generic.List<MenuItemData> Items { get; set; }
+    }
+
+    public class SubmitOrderRequest : SecureRequest
+    {
+        public string ProfileId { get; set; }
+
+        public string AuthKey { get; set; }
+
+        public string AccountId { get; set; }
+
+        public System.Collections.Generic.List<SaveOrderData> Orders { get; set; }
+
+        public SubmitOrderRequest()
+        {
+        }
+    }
+
+    public class SubmitOrderResponse : ApiResponse
+    {
+        public SubmitOrderResponse()
+        {
+        }
+    }
+
+    public class ListOrdersRequest : SecureRequest
+    {
+        public string ProfileId { get; set; }
+
+        public string AuthKey { get; set; }
+
+        public string AccountId { get; set; }
+
+        public string MenuId { get; set; }
+
+        public ListOrdersRequest()
+        {
+        }
+    }
+
+    public class ListOrdersResponse : ApiResponse
+    {
+        public ListOrdersResponse()
+        {
+        }
+
+        public System.Collections.Generic.List<LoadOrderData> Orders { get; set; }
+    }
+
+    public class CancelOrderRequest : SecureRequest
+    {
+        public string ProfileId { get; set; }
+
+        public string AuthKey { get; set; }
+
+        public string AccountId { get; set; }
+
+        public string OrderId { get; set; }
+
+        public CancelOrderRequest()
+        {
+        }
+    }
+
+    public class CancelOrderResponse : ApiResponse
+    {
+        public CancelOrderResponse()
         {
         }
     }

@@ -118,14 +118,14 @@ namespace ZalroVel.ViewModel
       void SetupMessagePage ()
       {
          messagePage = CreatePage<MessageEditVM> ();
-         ( ( messagePage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved ) );
-         ( ( messagePage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled );
+         ( messagePage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved );
+         ( messagePage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled;
       }
 
       void ClearMessagePage ()
       {
-         ( ( messagePage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved ) );
-         ( ( messagePage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled );
+         ( messagePage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved );
+         ( messagePage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled;
          messagePage = null;
       }
 

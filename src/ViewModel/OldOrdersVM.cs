@@ -1,4 +1,3 @@
-using ZalroVel.Data;
 using ZalroVel.Models;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using Acr.UserDialogs;
 using XLabs;
 using XLabs.Forms.Mvvm;
 using XLabs.Ioc;
-using XLabs.Platform.Device;
 using XLabs.Platform.Services;
 
 namespace ZalroVel.ViewModel

@@ -179,14 +179,14 @@ namespace ZalroVel.ViewModel
       void SetupEditPage ()
       {
          editPage = CreatePage<ProhibitedItemsEditVM> ();
-         ( ( editPage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved ) );
-         ( ( editPage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled );
+         ( editPage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved );
+         ( editPage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled;
       }
 
       void ClearEditPage ()
       {
-         ( ( editPage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved ) );
-         ( ( editPage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled );
+         ( editPage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved );
+         ( editPage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled;
          editPage = null;
       }
    }

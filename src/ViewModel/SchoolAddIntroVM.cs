@@ -5,9 +5,7 @@ using ZalroVel.Models;
 using XLabs;
 using XLabs.Ioc;
 using XLabs.Platform.Services;
-using XLabs.Platform.Device;
 using XLabs.Forms.Mvvm;
-using ZalroVel.Data;
 using Xamarin.Forms;
 using Acr.UserDialogs;
 

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using XLabs.Ioc;
 using XLabs.Platform.Services;
-using XLabs.Platform.Device;
 using XLabs;
 using Xamarin.Forms;
 using ZalroVel.Models;

@@ -8,7 +8,6 @@ using XLabs;
 using System.Collections.ObjectModel;
 using ZalroVel.Services;
 using Acr.UserDialogs;
-using XLabs.Platform.Services.IO;
 using XLabs.Platform.Services;
 using XLabs.Ioc;
 using XLabs.Serialization;

@@ -7,12 +7,9 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using XLabs;
-using XLabs.Platform.Device;
 using XLabs.Ioc;
 using XLabs.Platform.Services;
-using XLabs.Platform.Services.Media;
 using XLabs.Serialization;
-using XLabs.Platform.Services.Geolocation;
 using System.Threading.Tasks;
 
 namespace ZalroVel.ViewModel

@@ -3,7 +3,6 @@ using System.Linq;
 using Xamarin.Forms;
 using XLabs;
 using XLabs.Ioc;
-using XLabs.Platform.Device;
 using System.Threading.Tasks;
 using ZalroVel.Models;
 using ZalroVel.Services;

@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using ZalroVel.Models;
-using Splat;
 using System;
 using System.Collections.Generic;
 using System.Linq;

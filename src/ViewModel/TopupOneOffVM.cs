@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using ZalroVel.Data;
 using ZalroVel.Models;
 using System;
 using System.Collections.Generic;
@@ -8,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using XLabs;
 using XLabs.Ioc;
-using XLabs.Platform.Device;
 using XLabs.Platform.Services;
 using XLabs.Serialization;
 using Xamarin.Forms;

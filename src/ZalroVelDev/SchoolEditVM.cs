@@ -2,7 +2,6 @@ using XLabs;
 using ZalroVel;
 using ZalroVel.Controls;
 using Xamarin.Forms;
-using ZalroVelDev.Services;
 using ZalroVel.Models;
 using ZalroVel.Services;
 using Acr.UserDialogs;
