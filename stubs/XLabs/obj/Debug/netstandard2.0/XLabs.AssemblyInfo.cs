@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("XLabs")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+b25eeb215a351b182a927a70f58ba42c91ab4afb")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+f573d86cc99720f9470735e57ecd5166a5966c29")]
 [assembly: System.Reflection.AssemblyProductAttribute("XLabs")]
 [assembly: System.Reflection.AssemblyTitleAttribute("XLabs")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace ZalroVel
+{
+	public partial class InfoView : ContentPage
+	{
+		public InfoView ()
+		{
+			InitializeComponent ();
+		}
+	}
+}
