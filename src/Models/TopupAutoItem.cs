@@ -226,9 +226,7 @@ namespace ZalroVel.Models
             // Must be a code.
             baseRules.Add(new SimpleRule("R100", "CardType", "Must select a card type.", () =>
             {
-                // This rule is keyed to CardType but tests CardNumber, so the card type value
-                // itself is never checked.
-                return (!string.IsNullOrWhiteSpace(this.CardNumber));
+                return (this.CardType != null);
             }));
 
             // Must be a code.

@@ -154,6 +154,10 @@ namespace ZalroVel.ViewModel
 				{
 					await this.ShowTopupOneOff();
 				});
+			soptions.Add("BPay", async delegate
+				{
+					await this.ShowTopupBPay();
+				});
 			soptions.Add("Set Up Automatic Payments", async delegate
 				{
 					await this.ShowTopupAuto();
