@@ -203,6 +203,7 @@ namespace ZalroVel.ViewModel
 			}
 			if (deleteItem != null) {
 				Orders.Remove (deleteItem);
+				UpdateTotals ();
 				SubmitCmd.RaiseCanExecuteChanged ();
 			}
 			await Task.Yield ();
