@@ -8,5 +8,10 @@ namespace ZalroVel
 		{
 			InitializeComponent ();
 		}
+
+		void OnItemTapped (object sender, ItemTappedEventArgs e)
+		{
+			((BaseListInfoPickerVM)BindingContext).SelectItemCmd.Execute (null);
+		}
 	}
 }

@@ -8,5 +8,10 @@ namespace ZalroVel
 		{
 			InitializeComponent ();
 		}
+
+		void OnItemTapped (object sender, ItemTappedEventArgs e)
+		{
+			((BaseListPickerVM)BindingContext).SelectItemCmd.Execute (null);
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using Xamarin.Forms;
+using ZalroVel.ViewModel;
 
 namespace ZalroVel
 {
@@ -7,6 +8,11 @@ namespace ZalroVel
 		public SchoolSearchPickerView ()
 		{
 			InitializeComponent ();
+		}
+
+		void OnItemTapped (object sender, ItemTappedEventArgs e)
+		{
+			((SchoolSearchPickerVM)BindingContext).SelectSearchItemCmd.Execute (null);
 		}
 	}
 }

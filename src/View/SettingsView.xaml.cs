@@ -1,4 +1,7 @@
+using System;
 using Xamarin.Forms;
+using ZalroVel.Models;
+using ZalroVel.ViewModel;
 
 namespace ZalroVel
 {
@@ -7,6 +10,11 @@ namespace ZalroVel
 		public SettingsView ()
 		{
 			InitializeComponent ();
+		}
+
+		async void OnDelete (object sender, EventArgs e)
+		{
+			await ((SettingsVM)BindingContext).DeleteSchool ((SchoolAccount)((MenuItem)sender).CommandParameter);
 		}
 	}
 }

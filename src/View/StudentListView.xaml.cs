@@ -1,4 +1,7 @@
+using System;
 using Xamarin.Forms;
+using ZalroVel.Models;
+using ZalroVel.ViewModel;
 
 namespace ZalroVel
 {
@@ -9,8 +12,32 @@ namespace ZalroVel
 			InitializeComponent ();
 		}
 
+		/// <summary>
+		/// One button per linked school; each switches to that school's profile.
+		/// </summary>
 		public void SetupButtons ()
 		{
+			var vm = BindingContext as StudentListVM;
+			SchoolButtons.Children.Clear ();
+			foreach (var school in ZalroVel.Models.CurrentSettings.UniqueInstance.Schools)
+			{
+				SchoolButtons.Children.Add (new Button
+				{
+					Text = school.SchoolName,
+					Command = vm?.SelectSchoolCmd,
+					CommandParameter = school.ProfileId
+				});
+			}
+		}
+
+		void OnItemTapped (object sender, ItemTappedEventArgs e)
+		{
+			((StudentListVM)BindingContext).SelectSearchItemCmd.Execute (null);
+		}
+
+		async void OnDelete (object sender, EventArgs e)
+		{
+			await ((StudentListVM)BindingContext).DeleteStudent ((Student)((MenuItem)sender).CommandParameter);
 		}
 	}
 }
