@@ -11,6 +11,7 @@ using XLabs.Ioc;
 using XLabs.Platform.Services;
 using XLabs.Serialization;
 using System.Threading.Tasks;
+using System.IO;
 
 namespace ZalroVel.ViewModel
 {
@@ -327,6 +328,11 @@ namespace ZalroVel.ViewModel
 			foreach (Student current in CurrentSettings.UniqueInstance.Students)
 			{
 				this.Students.Add(current);
+			}
+			if (this.ShowBarcode)
+			{
+				Stream stream = this.barcodeService.ConvertImageStream(this.Students[0].CardNumber);
+				this.BarcodeImageSource = ImageSource.FromStream(() => stream);
 			}
 			this.PrepareMessage();
 			this.NotifyPropertyChanged("");
