@@ -67,7 +67,7 @@ namespace DeviceStandIn
                 case Picker p: Line(N(p) + $"picker {p.Title}: {(p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "")}" + Off(p.IsEnabled)); break;
                 case DatePicker d: Line(N(d) + "date: " + d.Date.ToString("yyyy-MM-dd") + Off(d.IsEnabled)); break;
                 case TimePicker tp: Line(N(tp) + "time: " + tp.Time.ToString(@"hh\:mm")); break;
-                case Button b: Line(N(b) + "button: " + b.Text + Off(b.IsEnabled)); break;
+                case Button b: Line(N(b) + "button: " + b.Text + (b.BackgroundColor.IsDefault ? "" : " (" + b.BackgroundColor.ToHex() + ")") + Off(b.IsEnabled)); break;
                 case Image i: if (i.Source != null) Line("image: " + Image(i.Source)); break;
                 case WebView w: Line("web: " + (w.Source is UrlWebViewSource u ? u.Url : (w.Source as HtmlWebViewSource)?.Html)); break;
                 case ListView lv: List(lv); break;

@@ -183,7 +183,7 @@ public static class SchoolServer
             var s = store.School(siteId);
             var p = s.Profiles.FirstOrDefault(x => x.Email.Equals(r.Username?.Trim() ?? "", StringComparison.OrdinalIgnoreCase));
             if (p == null || p.Password != r.Password) throw new Refuse("The email or password is not correct.");
-            p.AuthKey = Guid.NewGuid().ToString("N");
+            p.AuthKey ??= Guid.NewGuid().ToString("N");
             return Login(p);
         }));
 
