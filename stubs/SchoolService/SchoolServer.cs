@@ -165,7 +165,7 @@ public static class SchoolServer
             var s = store.School(siteId);
             if (Blank(r.Email) || !r.Email!.Contains('@')) throw new Refuse("Please enter a valid email address.");
             if (Blank(r.Password)) throw new Refuse("Please enter a password.");
-            if (Blank(r.FirstName, r.LastName)) throw new Refuse("Please enter your first and last name.");
+            if (Blank(r.FirstName)) throw new Refuse("Please enter your first name.");
             var email = r.Email.Trim();
             if (s.Profiles.Any(p => p.Email.Equals(email, StringComparison.OrdinalIgnoreCase)))
                 throw new Refuse("That email address is already registered at this school. Please log in instead.");
