@@ -41,6 +41,8 @@ namespace DeviceStandIn
             Phone.screensFolder = screensFolder ?? ".";
             UserDialogs.Instance = new ConsoleUserDialogs(input, Phone.output);
             if (loop != null) return;
+            // The phone's region: the app is Australian (dollars, BPay), so it runs as en-AU.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("en-AU");
             loop = new MainLoop { AfterEachItem = ShowVisiblePage };
             loop.Crashed = e => { lock (Crashes) Crashes.Add(e); Print("[crash] " + e.GetType().Name + ": " + e.Message); };
             http = new HttpWatch(loop);

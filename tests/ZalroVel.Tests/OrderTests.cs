@@ -180,7 +180,6 @@ namespace ZalroVel.Tests
             screen = Tap("button: Start Orders");
             Assert.StartsWith("==== New Orders ====", screen);
             Assert.Single(Regex.Matches(screen, "row:"));
-            Assert.Contains("button: Submit (disabled)", screen);
 
             screen = Tap($"row: {date:ddd d MMM yyyy}");
             Assert.StartsWith("==== Order Items (modal) ====", screen);
@@ -198,6 +197,13 @@ namespace ZalroVel.Tests
             screen = TapBelow("button: -", "Paper bag", "Chicken wrap");
             lines = screen.Split('\n').Select(l => l.Trim()).ToArray();
             Assert.Equal("0", lines[Below(lines, new[] { "Paper bag", "Chicken wrap" }) + 1]);
+
+            // Saved with nothing ordered: still nothing to submit.
+            screen = Tap("button: Save");
+            Assert.Contains("button: Submit (disabled)", screen);
+            Assert.Matches($@"\nTotal {Money(0m)}\r?\n", screen);
+
+            Tap($"row: {date:ddd d MMM yyyy}");
             TapBelow("button: +", "Paper bag", "Chicken wrap");
             TapBelow("button: +", "Paper bag", "Chicken wrap");
             screen = TapBelow("button: +", "Lunch box", "Water");
