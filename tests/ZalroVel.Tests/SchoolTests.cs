@@ -156,8 +156,10 @@ namespace ZalroVel.Tests
             var screen = Tap("action: Delete", 1);
             Assert.DoesNotContain("Jack Walker", screen);
             Registration();
-            Assert.DoesNotContain("Jack Walker", Screen);
-            Assert.Contains("Emma Walker", Screen);
+            var remaining = Screen;
+            Assert.DoesNotContain("Jack Walker", remaining);
+            Assert.Contains("Emma Walker", remaining);
+            Assert.Matches(@"image: .*\.bmp", remaining);
         }
 
         [Fact]
