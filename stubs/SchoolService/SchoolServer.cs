@@ -1,5 +1,6 @@
 // Stand-in replacement of the school account web service and the card payment service:
 // every path the app's SchoolData posts to, each answered from the request and the in-memory state.
+using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
@@ -10,10 +11,12 @@ namespace SchoolService;
 public static class SchoolServer
 {
     /// <summary>
-    /// Builds the service with fresh state seeded from data.json (or <paramref name="dataPath"/>), starts it on the
-    /// given loopback URL (e.g. http://127.0.0.1:5080) and returns once it listens. Stop with StopAsync/DisposeAsync.
+    /// Builds the service with fresh state seeded from data.json (or <paramref name="dataPath"/>), or with the state saved
+    /// at <paramref name="statePath"/> when that file exists, starts it on the given loopback URL (e.g. http://127.0.0.1:5080)
+    /// and returns once it listens. With a state path, the whole state is written there after each call that changes it.
+    /// Stop with StopAsync/DisposeAsync.
     /// </summary>
-    public static async Task<WebApplication> StartAsync(string url, string? dataPath = null)
+    public static async Task<WebApplication> StartAsync(string url, string? dataPath = null, string? statePath = null)
     {
         var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
         builder.WebHost.UseUrls(url);
@@ -24,7 +27,7 @@ public static class SchoolServer
             o.SerializerOptions.PropertyNameCaseInsensitive = true;
         });
         var app = builder.Build();
-        Map(app, Store.Load(dataPath));
+        Map(app, Store.Open(statePath, dataPath), statePath);
         await app.StartAsync();
         return app;
     }
@@ -56,8 +59,17 @@ public static class SchoolServer
 
     record Ctx(School S, Profile P, Account A, Req R);
 
-    static void Map(WebApplication app, Store store)
+    static void Map(WebApplication app, Store store, string? statePath)
     {
+        // With a state file, the state is written there whenever a call leaves it changed.
+        var saved = JsonSerializer.Serialize(store);
+        void Save()
+        {
+            if (statePath == null) return;
+            var json = JsonSerializer.Serialize(store);
+            if (json != saved) File.WriteAllText(statePath, saved = json);
+        }
+
         // One lock keeps every call's read-check-write on the shared state atomic.
         IResult Run(Func<object> f)
         {
@@ -65,6 +77,7 @@ public static class SchoolServer
             {
                 try { return Results.Ok(f()); }
                 catch (Refuse e) { return Results.Ok(new { ResponseCode = "1", ResponseMessage = e.Message }); }
+                finally { Save(); }
             }
         }
 

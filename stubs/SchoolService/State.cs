@@ -1,5 +1,5 @@
 // Stand-in replacement of the school account web service and the card payment service:
-// the request shape, the in-memory state and its seeding from data.json.
+// the request shape, the in-memory state, its seeding from data.json and its loading from a saved state file.
 using System.Text.Json;
 
 namespace SchoolService;
@@ -219,12 +219,17 @@ class Store
 {
     public List<School> Schools { get; set; } = new();
     /// <summary>Card receipts issued by the card payment stand-in and not yet posted to a school.</summary>
-    public Dictionary<string, decimal> OpenReceipts { get; } = new();
-    long next = 10000;
+    public Dictionary<string, decimal> OpenReceipts { get; set; } = new();
+    /// <summary>The next id to hand out; saved with the rest of the state.</summary>
+    public long Next { get; set; } = 10000;
 
-    public long NextId() => next++;
+    public long NextId() => Next++;
     public static DateTime Now => DateTime.SpecifyKind(DateTime.Now, DateTimeKind.Unspecified);
     public static DateTime Today => Now.Date;
+
+    /// <summary>The state saved at <paramref name="statePath"/> as it was saved, when that file exists; else seeded from data.json.</summary>
+    public static Store Open(string? statePath, string? dataPath) =>
+        statePath != null && File.Exists(statePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(statePath))! : Load(dataPath);
 
     public static Store Load(string? path = null)
     {
