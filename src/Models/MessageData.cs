@@ -5,13 +5,23 @@ namespace ZalroVel.Models
     /// </summary>
     public class MessageData : BaseModel
     {
+        private string message;
+
         public long MessageId { get; set; }
 
         public string AccountId { get; set; }
 
         public int Type { get; set; }
 
-        public string Message { get; set; }
+        public string Message
+        {
+            get { return this.message; }
+            set
+            {
+                this.message = value;
+                this.OnPropertyChanged();
+            }
+        }
 
         public override void DefaultData()
         {

@@ -38,6 +38,7 @@ namespace DeviceStandIn
             var s = new Screen(numbered, screensFolder);
             if (page == null) { s.Line("(no page)"); return s; }
             s.Line($"==== {page.Title}{note} ====");
+            if (page.Parent is NavigationPage nav) s.Line("bar: " + (nav.BarBackgroundColor.IsDefault ? "default" : nav.BarBackgroundColor.ToHex()));
             foreach (var item in page.ToolbarItems) s.Line(s.N(item) + "toolbar: " + item.Text + Off(item.IsEnabled));
             if (page is ContentPage content) s.View(content.Content);
             return s;
@@ -45,7 +46,11 @@ namespace DeviceStandIn
 
         public override string ToString() => text.ToString();
 
-        private void Line(string line) => text.Append(indent).AppendLine(line);
+        /// <summary>A line of text; each line of a text of several is indented alike.</summary>
+        private void Line(string line)
+        {
+            foreach (var part in line.Split('\n')) text.Append(indent).AppendLine(part.TrimEnd('\r'));
+        }
 
         private string N(object target)
         {

@@ -146,7 +146,7 @@ namespace ZalroVel.Tests
             Assert.StartsWith("==== Transactions ====", screen);
             var amounts = Regex.Matches(screen, @"Amount (\S+)").Select(m => m.Groups[1].Value);
             Assert.Equal(new[] { "-$7.30", "+$20.00", "-$8.50", "-$6.50", "+$30.00" }, amounts);
-            Assert.Contains("Lunch order", screen);
+            Assert.Contains("Lunch order\n    Order 5002", screen.Replace("\r", ""));
             Assert.Contains("Balance $25.50", screen);
         }
 
@@ -203,10 +203,13 @@ namespace ZalroVel.Tests
             screen = Tap("action: Edit", 1);
             Assert.StartsWith("==== Edit Message (modal) ====", screen);
             Assert.Contains("entry Message: Emma is allergic to peanuts.", screen);
-            Tap("button: Cancel");
+            Type("Message", "Emma is allergic to nuts.");
+            screen = Tap("button: Save");
+            Assert.StartsWith("==== Messages ====", screen);
+            Assert.Contains("row: Emma is allergic to nuts.", screen);
 
             screen = Tap("action: Delete", 1);
-            Assert.DoesNotContain("peanuts", screen);
+            Assert.DoesNotContain("allergic", screen);
             Assert.Contains("row: Emma needs her hat.", screen);
             Back();
             screen = Choose("More", "Messages");

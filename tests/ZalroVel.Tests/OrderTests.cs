@@ -111,9 +111,9 @@ namespace ZalroVel.Tests
             {
                 if (i > 0) screen = Tap("button: " + Abbr(i));
                 var lines = screen.Split('\n').Select(l => l.Trim()).ToList();
-                Assert.Equal(Name(i), lines[1]);
+                Assert.Equal(Name(i), lines[2]);
                 Assert.Equal(new[] { i > 0 ? Abbr(i - 1) : null, i < 2 ? Abbr(i + 1) : null }.Where(x => x != null),
-                    lines.Skip(2).TakeWhile(l => !l.StartsWith("Sun")).Select(l => Regex.Match(l, "button: (.*)$").Groups[1].Value));
+                    lines.Skip(3).TakeWhile(l => !l.StartsWith("Sun")).Select(l => Regex.Match(l, "button: (.*)$").Groups[1].Value));
                 var month = first.AddMonths(i);
                 var slots = Slots(screen);
                 Assert.Equal(Enumerable.Range(0, 42).Select(k => month.AddDays(k - (int)month.DayOfWeek))
@@ -128,7 +128,7 @@ namespace ZalroVel.Tests
             {
                 while (shown > i) screen = Tap("button: " + Abbr(--shown));
                 while (shown < i) screen = Tap("button: " + Abbr(++shown));
-                Assert.Equal(Name(i), screen.Split('\n')[1].Trim());
+                Assert.Equal(Name(i), screen.Split('\n')[2].Trim());
             }
 
             Show(0);
