@@ -410,9 +410,9 @@ namespace ZalroVel
 
         /// <summary>
         /// Adds a message of the given numeric type to an account. The meaning of the type values
-        /// is set by the service.
+        /// is set by the service. Returns the new message's id.
         /// </summary>
-        public async Task AddMessage(string serviceUrl, string profileId, string authKey, string accountId, int type, string message)
+        public async Task<long> AddMessage(string serviceUrl, string profileId, string authKey, string accountId, int type, string message)
         {
             var request = new AddMessageRequest();
 
@@ -439,6 +439,8 @@ namespace ZalroVel
             {
                 throw new Exception(result.ResponseMessage);
             }
+
+            return result.MessageId;
         }
 
         /// <summary>
@@ -1190,6 +1192,8 @@ namespace ZalroVel
         public AddMessageResponse()
         {
         }
+
+        public long MessageId { get; set; }
     }
 
     public class RemoveMessageRequest : SecureRequest

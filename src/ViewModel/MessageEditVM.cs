@@ -68,8 +68,8 @@ namespace ZalroVel.ViewModel
 
          Title = Item.DataStatus == InstanceStatus.New ? "Add Message" : "Edit Message";
 
-         // Every open starts with "General Message" (id "1"), whatever type the item held.
-         MessageType = new BaseInfo { Id = "1", Name = "General Message" };
+         // The picker starts on the item's own type, one of MessageTypes.
+         MessageType = MessageTypes.FirstOrDefault ( x => x.Id == Item.Type.ToString () );
 
          this.NotifyPropertyChanged ( "" );
       }
@@ -106,7 +106,13 @@ namespace ZalroVel.ViewModel
             try
             {
                SchoolData schoolData = new SchoolData ();
-               await schoolData.AddMessage ( CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl, CurrentSettings.UniqueInstance.CurrentProfileId, account.AuthKey, Item.AccountId, Int32.Parse ( MessageType.Id ), Item.Message );
+               long messageId = await schoolData.AddMessage ( CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl, CurrentSettings.UniqueInstance.CurrentProfileId, account.AuthKey, Item.AccountId, Int32.Parse ( MessageType.Id ), Item.Message );
+               // The service has no update: an edited message replaces the one it was opened with.
+               if ( Item.DataStatus != InstanceStatus.New )
+               {
+                  await schoolData.RemoveMessage ( CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl, CurrentSettings.UniqueInstance.CurrentProfileId, account.AuthKey, Item.AccountId, Item.MessageId );
+               }
+               Item.MessageId = messageId;
                this.NotifyPropertyChanged ( "" );
 
                // Raised only after the server accepted the message; on failure the editor stays

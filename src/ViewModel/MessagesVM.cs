@@ -97,6 +97,7 @@ namespace ZalroVel.ViewModel
             if ( message.DataStatus == InstanceStatus.New )
             {
                Messages.Insert ( 0, message );
+               message.DataStatus = InstanceStatus.Unchanged;
             }
             this.NotifyPropertyChanged ( "" );
          }
@@ -124,8 +125,8 @@ namespace ZalroVel.ViewModel
 
       void ClearMessagePage ()
       {
-         ( messagePage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved );
-         ( messagePage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled;
+         ( messagePage.BindingContext as BaseEditItemVM ).DataSaved -= new SaveEventHandler ( HandleMessageSaved );
+         ( messagePage.BindingContext as BaseEditItemVM ).DataCancelled -= HandleMessageCancelled;
          messagePage = null;
       }
 

@@ -200,21 +200,26 @@ namespace ZalroVel.Tests
             Assert.StartsWith("==== Messages ====", screen);
             Assert.True(screen.IndexOf("row: Emma needs her hat.") < screen.IndexOf("row: Emma is allergic to peanuts."), screen);
 
+            // An edit keeps the message's type and replaces it, also one added in this visit.
             screen = Tap("action: Edit", 1);
             Assert.StartsWith("==== Edit Message (modal) ====", screen);
+            Assert.Contains("button: Alert Message", screen);
             Assert.Contains("entry Message: Emma is allergic to peanuts.", screen);
             Type("Message", "Emma is allergic to nuts.");
             screen = Tap("button: Save");
             Assert.StartsWith("==== Messages ====", screen);
             Assert.Contains("row: Emma is allergic to nuts.", screen);
+            screen = Tap("action: Edit", 0);
+            Assert.StartsWith("==== Edit Message (modal) ====", screen);
+            Assert.Contains("button: Alert Message", screen);
+            Type("Message", "Emma needs her sun hat.");
+            Assert.Single(Regex.Matches(Tap("button: Save"), "row: Emma needs"));
 
             screen = Tap("action: Delete", 1);
             Assert.DoesNotContain("allergic", screen);
-            Assert.Contains("row: Emma needs her hat.", screen);
             Back();
             screen = Choose("More", "Messages");
-            Assert.DoesNotContain("peanuts", screen);
-            Assert.Contains("row: Emma needs her hat.", screen);
+            Assert.Equal(new[] { "row: Emma needs her sun hat." }, screen.Split('\n').Where(l => l.Contains("row:")).Select(l => l.Substring(l.IndexOf("row:")).Trim()));
         }
 
         [Fact]
