@@ -369,10 +369,10 @@ namespace ZalroVel.ViewModel
 		private void SetMonthLabels()
 		{
 			var selectedIndex = CalendarMonths.IndexOf(SelectedItem);
-			// Labels use the first three letters of the localized month name, and are empty at
-			// either end of the three-month range.
-			PrevMonthName = (selectedIndex > 0) ? CalendarMonths[selectedIndex - 1].MonthName.Substring(0, 3) : string.Empty;
-			NextMonthName = (selectedIndex < CalendarMonths.Count() - 1) ? CalendarMonths[selectedIndex + 1].MonthName.Substring(0, 3) : string.Empty;
+			// Labels use the first three letters of the localized month name (all of a shorter one),
+			// and are empty at either end of the three-month range.
+			PrevMonthName = (selectedIndex > 0) ? CalendarMonths[selectedIndex - 1].MonthName.Substring(0, Math.Min(3, CalendarMonths[selectedIndex - 1].MonthName.Length)) : string.Empty;
+			NextMonthName = (selectedIndex < CalendarMonths.Count() - 1) ? CalendarMonths[selectedIndex + 1].MonthName.Substring(0, Math.Min(3, CalendarMonths[selectedIndex + 1].MonthName.Length)) : string.Empty;
 		}
 
 		private async Task PrevMonth()

@@ -166,6 +166,27 @@ namespace ZalroVel.Tests
         }
 
         [Fact]
+        public void CalendarLabelsMonthsWithShortNamesWhole()
+        {
+            var region = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("zh-CN");
+            try
+            {
+                // 一月 to 十月: month names shorter than three characters.
+                string Name(int i) => CultureInfo.DefaultThreadCurrentCulture.DateTimeFormat.GetMonthName(DateTime.Today.AddMonths(i).Month);
+                OpenCalendar();
+                var screen = Tap("button: " + Name(1));
+                Assert.Equal(Name(1), screen.Split('\n')[2].Trim());
+                Assert.Contains("button: " + Name(0), screen);
+                Assert.Contains("button: " + Name(2), screen);
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = region;
+            }
+        }
+
+        [Fact]
         public void NewOrderTotalsItemsPerOptionGroupWithSurchargeAndIsSubmitted()
         {
             var screen = OpenCalendar();
