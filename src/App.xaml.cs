@@ -111,7 +111,10 @@ namespace ZalroVel
 					CurrentSettings.UniqueInstance.CurrentConfig = serializer.Deserialize<SchoolConfig>(bytesCurrentConfig);	
 				}
 			} 
-			catch (Exception) {}
+			catch (Exception ex)
+			{
+				log.LogMessage(ex);
+			}
 
 			ReloadMainPage();
 

@@ -242,7 +242,7 @@ namespace ZalroVel.Models
                 }));
 
             // Must be a code.
-            baseRules.Add(new SimpleRule("R103", "CardCVC", "Must enter the card verification number.", () =>
+            baseRules.Add(new SimpleRule("R103", "CardCCV", "Must enter the card verification number.", () =>
                 {
                     return (!string.IsNullOrWhiteSpace(this.CardCCV));
                 }));

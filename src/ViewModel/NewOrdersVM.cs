@@ -245,8 +245,8 @@ namespace ZalroVel.ViewModel
 
 		private void ClearEditOrderPage()
 		{
-			(editOrderPage.BindingContext as BaseEditItemVM).DataSaved += HandleEditOrderSaved;
-			(editOrderPage.BindingContext as BaseEditItemVM).DataCancelled += HandleEditOrderCancelled;
+			(editOrderPage.BindingContext as BaseEditItemVM).DataSaved -= HandleEditOrderSaved;
+			(editOrderPage.BindingContext as BaseEditItemVM).DataCancelled -= HandleEditOrderCancelled;
 			editOrderPage = null;
 		}
 

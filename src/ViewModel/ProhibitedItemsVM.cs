@@ -185,8 +185,8 @@ namespace ZalroVel.ViewModel
 
       void ClearEditPage ()
       {
-         ( editPage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved );
-         ( editPage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled;
+         ( editPage.BindingContext as BaseEditItemVM ).DataSaved -= new SaveEventHandler ( HandleMessageSaved );
+         ( editPage.BindingContext as BaseEditItemVM ).DataCancelled -= HandleMessageCancelled;
          editPage = null;
       }
    }

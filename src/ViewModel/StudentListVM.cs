@@ -331,8 +331,8 @@ namespace ZalroVel.ViewModel
 			}
 			if (this.ShowBarcode)
 			{
-				Stream stream = this.barcodeService.ConvertImageStream(this.Students[0].CardNumber);
-				this.BarcodeImageSource = ImageSource.FromStream(() => stream);
+				string cardNumber = this.Students[0].CardNumber;
+				this.BarcodeImageSource = ImageSource.FromStream(() => this.barcodeService.ConvertImageStream(cardNumber));
 			}
 			this.PrepareMessage();
 			this.NotifyPropertyChanged("");
@@ -404,8 +404,8 @@ namespace ZalroVel.ViewModel
 
 		private void ClearStudentAddPage()
 		{
-			(this.studentAddPage.BindingContext as BaseEditItemVM).DataSaved += new SaveEventHandler(this.HandleStudentAddSaved);
-			(this.studentAddPage.BindingContext as BaseEditItemVM).DataCancelled += new EventHandler(this.HandleStudentAddCancelled);
+			(this.studentAddPage.BindingContext as BaseEditItemVM).DataSaved -= new SaveEventHandler(this.HandleStudentAddSaved);
+			(this.studentAddPage.BindingContext as BaseEditItemVM).DataCancelled -= new EventHandler(this.HandleStudentAddCancelled);
 			this.studentAddPage = null;
 		}
 

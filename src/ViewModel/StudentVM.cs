@@ -84,9 +84,7 @@ namespace ZalroVel.ViewModel
 
 			Item = (Student)parameter;
 
-			Stream stream = barcodeService.ConvertImageStream(Item.CardNumber, 400, 200);
-
-			this.BarcodeImageSource = ImageSource.FromStream(() => stream);
+			this.BarcodeImageSource = ImageSource.FromStream(() => barcodeService.ConvertImageStream(Item.CardNumber, 400, 200));
 
 			this.NotifyPropertyChanged("");
 
@@ -274,8 +272,8 @@ namespace ZalroVel.ViewModel
 
 		private void ClearTopupAutoPage()
 		{
-			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved += new SaveEventHandler(this.HandleTopupAutoSaved);
-			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled += new EventHandler(this.HandleTopupAutoCancelled);
+			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved -= new SaveEventHandler(this.HandleTopupAutoSaved);
+			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled -= new EventHandler(this.HandleTopupAutoCancelled);
 			this.topupPage = null;
 		}
 
@@ -310,8 +308,8 @@ namespace ZalroVel.ViewModel
 
 		private void ClearTopupOneOffPage()
 		{
-			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved += new SaveEventHandler(this.HandleTopupOneOffSaved);
-			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled += new EventHandler(this.HandleTopupOneOffCancelled);
+			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved -= new SaveEventHandler(this.HandleTopupOneOffSaved);
+			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled -= new EventHandler(this.HandleTopupOneOffCancelled);
 			this.topupPage = null;
 		}
 
@@ -345,8 +343,8 @@ namespace ZalroVel.ViewModel
 
 		private void ClearTransferPage()
 		{
-			(this.transferPage.BindingContext as BaseEditItemVM).DataSaved += new SaveEventHandler(this.HandleTransferSaved);
-			(this.transferPage.BindingContext as BaseEditItemVM).DataCancelled += new EventHandler(this.HandleTransferCancelled);
+			(this.transferPage.BindingContext as BaseEditItemVM).DataSaved -= new SaveEventHandler(this.HandleTransferSaved);
+			(this.transferPage.BindingContext as BaseEditItemVM).DataCancelled -= new EventHandler(this.HandleTransferCancelled);
 			this.transferPage = null;
 		}
 
@@ -380,8 +378,8 @@ namespace ZalroVel.ViewModel
 
 		private void ClearLowBalanceNotificationPage()
 		{
-			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataSaved += new SaveEventHandler(this.HandleLowBalanceNotificationSaved);
-			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataCancelled += new EventHandler(this.HandleLowBalanceNotificationCancelled);
+			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataSaved -= new SaveEventHandler(this.HandleLowBalanceNotificationSaved);
+			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataCancelled -= new EventHandler(this.HandleLowBalanceNotificationCancelled);
 			this.lowBalanceNotificationPage = null;
 		}
 	}

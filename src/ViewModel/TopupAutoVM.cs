@@ -76,8 +76,8 @@ namespace ZalroVel.ViewModel
 
 		public override async System.Threading.Tasks.Task LoadData (object parameter, Action<object> callback)
 		{
-			base.LoadData (parameter, callback);
-			PrepareData ();
+			await base.LoadData (parameter, callback);
+			await PrepareData ();
 			// An empty property name tells the bindings to refresh every property.
 			NotifyPropertyChanged ("");
 		}
