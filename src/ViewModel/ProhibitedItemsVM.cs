@@ -157,7 +157,7 @@ namespace ZalroVel.ViewModel
       /// After a save the list is fetched again from the server rather than patched locally, then
       /// regrouped before the modal closes.
       /// </summary>
-      async void HandleMessageSaved ( object sender, SaveEventArgs e )
+      async void HandleEditSaved ( object sender, SaveEventArgs e )
       {
          await PrepareData ();
          PrepareGroupedData ();
@@ -167,7 +167,7 @@ namespace ZalroVel.ViewModel
          ClearEditPage ();
       }
 
-      async void HandleMessageCancelled ( object sender, System.EventArgs e )
+      async void HandleEditCancelled ( object sender, System.EventArgs e )
       {
          await CloseDetailModalPage ();
          ClearEditPage ();
@@ -179,14 +179,14 @@ namespace ZalroVel.ViewModel
       void SetupEditPage ()
       {
          editPage = CreatePage<ProhibitedItemsEditVM> ();
-         ( editPage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved );
-         ( editPage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled;
+         ( editPage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleEditSaved );
+         ( editPage.BindingContext as BaseEditItemVM ).DataCancelled += HandleEditCancelled;
       }
 
       void ClearEditPage ()
       {
-         ( editPage.BindingContext as BaseEditItemVM ).DataSaved -= new SaveEventHandler ( HandleMessageSaved );
-         ( editPage.BindingContext as BaseEditItemVM ).DataCancelled -= HandleMessageCancelled;
+         ( editPage.BindingContext as BaseEditItemVM ).DataSaved -= new SaveEventHandler ( HandleEditSaved );
+         ( editPage.BindingContext as BaseEditItemVM ).DataCancelled -= HandleEditCancelled;
          editPage = null;
       }
    }

@@ -51,7 +51,7 @@ namespace ZalroVel.ViewModel
             MessagingCenter.Send<BaseVM>(this, "ChangeSchool");
         }
 
-        private async void HandleStudentAddLoginCancelled(object sender, EventArgs e)
+        private async void HandleSchoolAddLoginCancelled(object sender, EventArgs e)
         {
             await CloseDetailModalPage();
             ClearSchoolAddLoginPage();
@@ -62,8 +62,8 @@ namespace ZalroVel.ViewModel
             // Handlers are attached per page instance and removed in ClearSchoolAddLoginPage, so
             // each page raises its events into this view model once.
             schoolAddLoginPage = this.CreatePage<SchoolAddLoginVM>();
-            ((schoolAddLoginPage.BindingContext as BaseEditItemVM)).DataSaved += HandleSchoolAddLoginSaved;
-            ((schoolAddLoginPage.BindingContext as BaseEditItemVM)).DataCancelled += HandleStudentAddLoginCancelled;
+            (schoolAddLoginPage.BindingContext as BaseEditItemVM).DataSaved += HandleSchoolAddLoginSaved;
+            (schoolAddLoginPage.BindingContext as BaseEditItemVM).DataCancelled += HandleSchoolAddLoginCancelled;
         }
 
         /// <summary>
@@ -72,8 +72,8 @@ namespace ZalroVel.ViewModel
         /// </summary>
         private void ClearSchoolAddLoginPage()
         {
-            ((schoolAddLoginPage.BindingContext as BaseEditItemVM)).DataSaved -= HandleSchoolAddLoginSaved;
-            ((schoolAddLoginPage.BindingContext as BaseEditItemVM)).DataCancelled -= HandleStudentAddLoginCancelled;
+            (schoolAddLoginPage.BindingContext as BaseEditItemVM).DataSaved -= HandleSchoolAddLoginSaved;
+            (schoolAddLoginPage.BindingContext as BaseEditItemVM).DataCancelled -= HandleSchoolAddLoginCancelled;
             schoolAddLoginPage = null;
         }
 
@@ -99,7 +99,7 @@ namespace ZalroVel.ViewModel
             MessagingCenter.Send<BaseVM>(this, "ChangeSchool");
         }
 
-        private async void HandleStudentAddRegisterCancelled(object sender, EventArgs e)
+        private async void HandleSchoolAddRegisterCancelled(object sender, EventArgs e)
         {
             await CloseDetailModalPage();
             ClearSchoolAddRegisterPage();
@@ -108,14 +108,14 @@ namespace ZalroVel.ViewModel
         private void SetupSchoolAddRegisterPage()
         {
             schoolAddRegisterPage = this.CreatePage<SchoolAddRegisterVM>();
-            ((schoolAddRegisterPage.BindingContext as BaseEditItemVM)).DataSaved += HandleSchoolAddRegisterSaved;
-            ((schoolAddRegisterPage.BindingContext as BaseEditItemVM)).DataCancelled += HandleStudentAddRegisterCancelled;
+            (schoolAddRegisterPage.BindingContext as BaseEditItemVM).DataSaved += HandleSchoolAddRegisterSaved;
+            (schoolAddRegisterPage.BindingContext as BaseEditItemVM).DataCancelled += HandleSchoolAddRegisterCancelled;
         }
 
         private void ClearSchoolAddRegisterPage()
         {
-            ((schoolAddRegisterPage.BindingContext as BaseEditItemVM)).DataSaved -= HandleSchoolAddRegisterSaved;
-            ((schoolAddRegisterPage.BindingContext as BaseEditItemVM)).DataCancelled -= HandleStudentAddRegisterCancelled;
+            (schoolAddRegisterPage.BindingContext as BaseEditItemVM).DataSaved -= HandleSchoolAddRegisterSaved;
+            (schoolAddRegisterPage.BindingContext as BaseEditItemVM).DataCancelled -= HandleSchoolAddRegisterCancelled;
             schoolAddRegisterPage = null;
         }
     }
