@@ -13,7 +13,7 @@ namespace ZalroVel.Models
 
         private BaseInfo autoPeriod;
         private bool agreeTerms;
-        private string cardCVC;
+        private string cardCCV;
         private string cardExpiryMonth;
         private string cardExpiryYear;
         private string cardName;
@@ -64,10 +64,10 @@ namespace ZalroVel.Models
         /// <value>The CardCCV value.</value>
         public string CardCCV
         {
-            get { return this.cardCVC; }
+            get { return this.cardCCV; }
             set
             {
-                this.cardCVC = value;
+                this.cardCCV = value;
                 this.OnPropertyChanged();
             }
         }

@@ -8,7 +8,7 @@ namespace ZalroVel.Models
     {
         #region Fields (7)
 
-        private string cardCVC;
+        private string cardCCV;
         private string cardExpiryMonth;
         private string cardExpiryYear;
         private string cardName;
@@ -26,10 +26,10 @@ namespace ZalroVel.Models
         /// <value>The CardCCV value.</value>
         public string CardCCV
         {
-            get { return this.cardCVC; }
+            get { return this.cardCCV; }
             set
             {
-                this.cardCVC = value;
+                this.cardCCV = value;
                 this.OnPropertyChanged();
             }
         }

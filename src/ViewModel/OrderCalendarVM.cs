@@ -129,17 +129,17 @@ namespace ZalroVel.ViewModel
 				return;
 			}
 
-			var s = CurrentSettings.UniqueInstance.Schools.FirstOrDefault(x => x.ProfileId == CurrentSettings.UniqueInstance.CurrentProfileId);
+			var schoolAccount = CurrentSettings.UniqueInstance.Schools.FirstOrDefault(x => x.ProfileId == CurrentSettings.UniqueInstance.CurrentProfileId);
 			// When no school matches the current profile, nothing is loaded and no message is
 			// shown.
-			if (s != null)
+			if (schoolAccount != null)
 			{
 				UserDialogs.Instance.ShowLoading("Getting Current Orders");
 				try
 				{
 					var schoolData = new SchoolData();
 					currentOrders = await schoolData.ListOrders(CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl,
-						CurrentSettings.UniqueInstance.CurrentProfileId, s.AuthKey, CurrentSettings.UniqueInstance.CurrentStudent.AccountId,
+						CurrentSettings.UniqueInstance.CurrentProfileId, schoolAccount.AuthKey, CurrentSettings.UniqueInstance.CurrentStudent.AccountId,
 						CurrentSettings.UniqueInstance.CurrentMenu.Id);
 					foreach (var item in currentOrders)
 						item.UpdateOrder();

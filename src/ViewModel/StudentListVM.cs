@@ -181,10 +181,10 @@ namespace ZalroVel.ViewModel
 			{
 				this.SelectMenuItem(type);
 			}, (string type) => this.CanSelectMenuItem());
-			this.SelectSchoolCmd = new RelayCommand<string>(delegate (string type)
+			this.SelectSchoolCmd = new RelayCommand<string>(delegate (string profileId)
 			{
-				this.SelectSchool(type, true);
-			}, (string type) => this.CanSelectSchool());
+				this.SelectSchool(profileId, true);
+			}, (string profileId) => this.CanSelectSchool());
 		}
 
 		public async override Task LoadData(object parameter, Action<object> callback)
@@ -222,7 +222,7 @@ namespace ZalroVel.ViewModel
 			this.SelectSchool(CurrentSettings.UniqueInstance.CurrentProfileId, false);
 		}
 
-		private void PrepareSchoolData(string schoolId)
+		private void PrepareSchoolData(string profileId)
 		{
 			this.Students.Clear();
 		}
@@ -258,7 +258,7 @@ namespace ZalroVel.ViewModel
 
 
 			SchoolAccount schoolAccount = CurrentSettings.UniqueInstance.Schools.FirstOrDefault((SchoolAccount x) => x.ProfileId == profileId);
-			bool needMessage = false;
+			bool schoolLoaded = false;
 
 			// Shows the right message while loading, since the list may still be empty at this
 			// point.
@@ -283,7 +283,7 @@ namespace ZalroVel.ViewModel
 					CurrentSettings.UniqueInstance.Students = await schoolData.StudentList(CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl, profileId, schoolAccount.AuthKey);
 					// Set only when both server calls succeed; on any failure the current list
 					// stays as it was.
-					needMessage = true;
+					schoolLoaded = true;
 
 
 				}
@@ -298,7 +298,7 @@ namespace ZalroVel.ViewModel
 					UserDialogs.Instance.HideLoading();
 				}
 			}
-			if(needMessage)
+			if(schoolLoaded)
 			{
 				// When switching schools, the refresh is deferred: the flag makes the next
 				// OnViewAppearing call UpdateUI instead of fetching again.
@@ -338,9 +338,9 @@ namespace ZalroVel.ViewModel
 			this.NotifyPropertyChanged("");
 		}
 
-		public void SetupSchool(string schoolId)
+		public void SetupSchool(string profileId)
 		{
-			this.PrepareSchoolData(schoolId);
+			this.PrepareSchoolData(profileId);
 		}
 
 		private bool CanSelectSchool()

@@ -12,11 +12,11 @@ namespace ZalroVel.ViewModel
 {
 	/// <summary>
 	/// Shows the current student's transaction history from the school service, fetched 30 entries
-	/// at a time starting at offsetId.
+	/// at a time from its offset.
 	/// </summary>
 	public class TransactionsVM : BaseVM
 	{
-		int offsetId;
+		int offset;
 
 		public bool HaveTransactions
 		{
@@ -38,7 +38,7 @@ namespace ZalroVel.ViewModel
 
 		public TransactionsVM()
 		{
-			offsetId = 0;
+			offset = 0;
 			Transactions = new ObservableCollection<TransactionData>();
 		}
 
@@ -59,10 +59,10 @@ namespace ZalroVel.ViewModel
 				try
 				{
 					var sd = new SchoolData();
-					List<TransactionData> transactions = await sd.Transactions(CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl, CurrentSettings.UniqueInstance.CurrentProfileId, schoolAccount.AuthKey, CurrentSettings.UniqueInstance.CurrentStudent.AccountId, offsetId, 30);
+					List<TransactionData> transactions = await sd.Transactions(CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl, CurrentSettings.UniqueInstance.CurrentProfileId, schoolAccount.AuthKey, CurrentSettings.UniqueInstance.CurrentStudent.AccountId, offset, 30);
 					// Only an offset of zero replaces the list. Any other offset appends, so later
 					// pages add to earlier ones.
-					if (offsetId == 0)
+					if (offset == 0)
 					{
 						Transactions.Clear();
 					}
