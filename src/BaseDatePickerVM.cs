@@ -116,7 +116,7 @@ namespace ZalroVel
 		private async Task SelectItem ()
 		{
 			// Construct DateTime from DatePicker input and Timepicker input
-			var dt = ((DateTime)WorkDate).Add((TimeSpan) WorkTime);
+			var dt = WorkDate.Add(WorkTime);
 			// Local date plus local time is turned back into UTC before it is handed back.
 			dt = dt.ToUniversalTime ();
 			SelectedItem = dt;

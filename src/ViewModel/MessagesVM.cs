@@ -119,13 +119,13 @@ namespace ZalroVel.ViewModel
       void SetupMessagePage ()
       {
          messagePage = CreatePage<MessageEditVM> ();
-         ( messagePage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleMessageSaved );
+         ( messagePage.BindingContext as BaseEditItemVM ).DataSaved += HandleMessageSaved;
          ( messagePage.BindingContext as BaseEditItemVM ).DataCancelled += HandleMessageCancelled;
       }
 
       void ClearMessagePage ()
       {
-         ( messagePage.BindingContext as BaseEditItemVM ).DataSaved -= new SaveEventHandler ( HandleMessageSaved );
+         ( messagePage.BindingContext as BaseEditItemVM ).DataSaved -= HandleMessageSaved;
          ( messagePage.BindingContext as BaseEditItemVM ).DataCancelled -= HandleMessageCancelled;
          messagePage = null;
       }

@@ -179,13 +179,13 @@ namespace ZalroVel.ViewModel
       void SetupEditPage ()
       {
          editPage = CreatePage<ProhibitedItemsEditVM> ();
-         ( editPage.BindingContext as BaseEditItemVM ).DataSaved += new SaveEventHandler ( HandleEditSaved );
+         ( editPage.BindingContext as BaseEditItemVM ).DataSaved += HandleEditSaved;
          ( editPage.BindingContext as BaseEditItemVM ).DataCancelled += HandleEditCancelled;
       }
 
       void ClearEditPage ()
       {
-         ( editPage.BindingContext as BaseEditItemVM ).DataSaved -= new SaveEventHandler ( HandleEditSaved );
+         ( editPage.BindingContext as BaseEditItemVM ).DataSaved -= HandleEditSaved;
          ( editPage.BindingContext as BaseEditItemVM ).DataCancelled -= HandleEditCancelled;
          editPage = null;
       }

@@ -176,15 +176,15 @@ namespace ZalroVel.ViewModel
 			this.SelectSearchItemCmd = new RelayCommand(async delegate ()
 			{
 				await this.SelectSearchItem();
-			}, new Func<bool>(this.CanSelectSearchItem));
+			}, this.CanSelectSearchItem);
 			this.SelectMenuItemCmd = new RelayCommand<string>(delegate (string type)
 			{
 				this.SelectMenuItem(type);
-			}, (string type) => this.CanSelectMenuItem());
+			}, type => this.CanSelectMenuItem());
 			this.SelectSchoolCmd = new RelayCommand<string>(delegate (string profileId)
 			{
 				this.SelectSchool(profileId, true);
-			}, (string profileId) => this.CanSelectSchool());
+			}, profileId => this.CanSelectSchool());
 		}
 
 		public async override Task LoadData(object parameter, Action<object> callback)
@@ -257,7 +257,7 @@ namespace ZalroVel.ViewModel
 		{
 
 
-			SchoolAccount schoolAccount = CurrentSettings.UniqueInstance.Schools.FirstOrDefault((SchoolAccount x) => x.ProfileId == profileId);
+			SchoolAccount schoolAccount = CurrentSettings.UniqueInstance.Schools.FirstOrDefault(x => x.ProfileId == profileId);
 			bool schoolLoaded = false;
 
 			// Shows the right message while loading, since the list may still be empty at this
@@ -398,14 +398,14 @@ namespace ZalroVel.ViewModel
 		private void SetupStudentAddPage()
 		{
 			this.studentAddPage = base.CreatePage<StudentAddVM>();
-			(this.studentAddPage.BindingContext as BaseEditItemVM).DataSaved += new SaveEventHandler(this.HandleStudentAddSaved);
-			(this.studentAddPage.BindingContext as BaseEditItemVM).DataCancelled += new EventHandler(this.HandleStudentAddCancelled);
+			(this.studentAddPage.BindingContext as BaseEditItemVM).DataSaved += this.HandleStudentAddSaved;
+			(this.studentAddPage.BindingContext as BaseEditItemVM).DataCancelled += this.HandleStudentAddCancelled;
 		}
 
 		private void ClearStudentAddPage()
 		{
-			(this.studentAddPage.BindingContext as BaseEditItemVM).DataSaved -= new SaveEventHandler(this.HandleStudentAddSaved);
-			(this.studentAddPage.BindingContext as BaseEditItemVM).DataCancelled -= new EventHandler(this.HandleStudentAddCancelled);
+			(this.studentAddPage.BindingContext as BaseEditItemVM).DataSaved -= this.HandleStudentAddSaved;
+			(this.studentAddPage.BindingContext as BaseEditItemVM).DataCancelled -= this.HandleStudentAddCancelled;
 			this.studentAddPage = null;
 		}
 
@@ -442,7 +442,7 @@ namespace ZalroVel.ViewModel
 				UserDialogs.Instance.Alert("Cannot determine how to connect to the school", "Error", "Ok");
 				return;
 			}
-			SchoolAccount schoolAccount = CurrentSettings.UniqueInstance.Schools.FirstOrDefault((SchoolAccount x) => x.ProfileId == CurrentSettings.UniqueInstance.CurrentProfileId);
+			SchoolAccount schoolAccount = CurrentSettings.UniqueInstance.Schools.FirstOrDefault(x => x.ProfileId == CurrentSettings.UniqueInstance.CurrentProfileId);
 			if (schoolAccount != null)
 			{
 				UserDialogs.Instance.ShowLoading("Deleting Account");

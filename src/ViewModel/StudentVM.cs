@@ -209,10 +209,10 @@ namespace ZalroVel.ViewModel
 							"",
 							"",
 							"",
-							(decimal)0.0,
+							0M,
 							DateTime.Today,
 							"0",
-							(decimal)0
+							0M
 						);
 
 						// The account is refreshed through the empty property name; no account
@@ -266,14 +266,14 @@ namespace ZalroVel.ViewModel
 		private void SetupTopupAutoPage()
 		{
 			this.topupPage = base.CreatePage<TopupAutoVM>();
-			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved += new SaveEventHandler(this.HandleTopupAutoSaved);
-			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled += new EventHandler(this.HandleTopupAutoCancelled);
+			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved += this.HandleTopupAutoSaved;
+			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled += this.HandleTopupAutoCancelled;
 		}
 
 		private void ClearTopupAutoPage()
 		{
-			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved -= new SaveEventHandler(this.HandleTopupAutoSaved);
-			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled -= new EventHandler(this.HandleTopupAutoCancelled);
+			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved -= this.HandleTopupAutoSaved;
+			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled -= this.HandleTopupAutoCancelled;
 			this.topupPage = null;
 		}
 
@@ -302,14 +302,14 @@ namespace ZalroVel.ViewModel
 		private void SetupTopupOneOffPage()
 		{
 			this.topupPage = base.CreatePage<TopupOneOffVM>();
-			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved += new SaveEventHandler(this.HandleTopupOneOffSaved);
-			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled += new EventHandler(this.HandleTopupOneOffCancelled);
+			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved += this.HandleTopupOneOffSaved;
+			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled += this.HandleTopupOneOffCancelled;
 		}
 
 		private void ClearTopupOneOffPage()
 		{
-			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved -= new SaveEventHandler(this.HandleTopupOneOffSaved);
-			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled -= new EventHandler(this.HandleTopupOneOffCancelled);
+			(this.topupPage.BindingContext as BaseEditItemVM).DataSaved -= this.HandleTopupOneOffSaved;
+			(this.topupPage.BindingContext as BaseEditItemVM).DataCancelled -= this.HandleTopupOneOffCancelled;
 			this.topupPage = null;
 		}
 
@@ -337,14 +337,14 @@ namespace ZalroVel.ViewModel
 		private void SetupTransferPage()
 		{
 			this.transferPage = base.CreatePage<TransferVM>();
-			(this.transferPage.BindingContext as BaseEditItemVM).DataSaved += new SaveEventHandler(this.HandleTransferSaved);
-			(this.transferPage.BindingContext as BaseEditItemVM).DataCancelled += new EventHandler(this.HandleTransferCancelled);
+			(this.transferPage.BindingContext as BaseEditItemVM).DataSaved += this.HandleTransferSaved;
+			(this.transferPage.BindingContext as BaseEditItemVM).DataCancelled += this.HandleTransferCancelled;
 		}
 
 		private void ClearTransferPage()
 		{
-			(this.transferPage.BindingContext as BaseEditItemVM).DataSaved -= new SaveEventHandler(this.HandleTransferSaved);
-			(this.transferPage.BindingContext as BaseEditItemVM).DataCancelled -= new EventHandler(this.HandleTransferCancelled);
+			(this.transferPage.BindingContext as BaseEditItemVM).DataSaved -= this.HandleTransferSaved;
+			(this.transferPage.BindingContext as BaseEditItemVM).DataCancelled -= this.HandleTransferCancelled;
 			this.transferPage = null;
 		}
 
@@ -372,14 +372,14 @@ namespace ZalroVel.ViewModel
 		private void SetupLowBalanceNotificationPage()
 		{
 			this.lowBalanceNotificationPage = base.CreatePage<LowBalanceNotificationVM>();
-			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataSaved += new SaveEventHandler(this.HandleLowBalanceNotificationSaved);
-			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataCancelled += new EventHandler(this.HandleLowBalanceNotificationCancelled);
+			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataSaved += this.HandleLowBalanceNotificationSaved;
+			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataCancelled += this.HandleLowBalanceNotificationCancelled;
 		}
 
 		private void ClearLowBalanceNotificationPage()
 		{
-			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataSaved -= new SaveEventHandler(this.HandleLowBalanceNotificationSaved);
-			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataCancelled -= new EventHandler(this.HandleLowBalanceNotificationCancelled);
+			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataSaved -= this.HandleLowBalanceNotificationSaved;
+			(this.lowBalanceNotificationPage.BindingContext as BaseEditItemVM).DataCancelled -= this.HandleLowBalanceNotificationCancelled;
 			this.lowBalanceNotificationPage = null;
 		}
 	}
