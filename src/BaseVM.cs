@@ -34,8 +34,7 @@ namespace ZalroVel
 
         public Page CreatePage<TViewModel>()
         {
-            var page = (Page)ViewFactory.CreatePage(typeof(TViewModel));
-            return page;
+            return (Page)ViewFactory.CreatePage(typeof(TViewModel));
         }
 
         public async Task PushPage(Page page, object parameter, Action<object> callback = null, bool animate = true)

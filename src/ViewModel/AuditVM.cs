@@ -48,12 +48,7 @@ namespace ZalroVel.ViewModel
 
         public AuditVM(ILoggingService loggingService)
         {
-            UrlWebViewSource urlSource;
-
-            urlSource = new UrlWebViewSource ();
-            urlSource.Url = "file://" + loggingService.GetLogFilePath ();
-
-            WebViewSource = urlSource;
+            WebViewSource = new UrlWebViewSource { Url = "file://" + loggingService.GetLogFilePath () };
             LogMessages = loggingService.GetLogMessages();
         }
     }

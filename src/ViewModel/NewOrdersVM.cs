@@ -78,7 +78,6 @@ namespace ZalroVel.ViewModel
 			}
 			await PrepareMenuItems ();
 			UpdateTotals ();
-			var x = ZalroVel.Models.CurrentSettings.UniqueInstance.CurrentStudent.FirstName;
 		}
 
 		public override void OnViewAppearing ()

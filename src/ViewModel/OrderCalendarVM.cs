@@ -260,8 +260,7 @@ namespace ZalroVel.ViewModel
 			// Orders are matched for the whole day, from midnight up to but excluding the next
 			// midnight.
 			var toDate = requiredDate.AddDays(1);
-			var orderPage = PushPage<OldOrdersVM>(currentOrders.Where(x => x.OrderDate >= requiredDate && x.OrderDate < toDate).ToList(), null, true);
-			await orderPage;
+			await PushPage<OldOrdersVM>(currentOrders.Where(x => x.OrderDate >= requiredDate && x.OrderDate < toDate).ToList(), null, true);
 		}
 
 		private async Task SelectDay(CalendarDay calendarDay)
@@ -322,8 +321,7 @@ namespace ZalroVel.ViewModel
 				foreach (var calendarDay in calendarMonth.CalendarDays.Where(x => x.NewOrder))
 					orders.Add(calendarDay.CalendarDate.Value);
 			}
-			var nextPage = PushPage<NewOrdersVM>(orders, null, true);
-			await nextPage;
+			await PushPage<NewOrdersVM>(orders, null, true);
 		}
 
 		private bool CanStartOrders()
@@ -338,8 +336,7 @@ namespace ZalroVel.ViewModel
 
 		private async Task ShowOutstandingOrders()
 		{
-			var nextPage = PushPage<OldOrdersVM>(currentOrders, null, true);
-			await nextPage;
+			await PushPage<OldOrdersVM>(currentOrders, null, true);
 		}
 
 		private bool CanShowOutstandingOrders()

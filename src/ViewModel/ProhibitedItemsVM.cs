@@ -51,8 +51,7 @@ namespace ZalroVel.ViewModel
          {
             // Based on the grouped list, so items that exist but are not prohibited still count as
             // none.
-            bool retVal = ProhibitedItemsGrouped != null && ProhibitedItemsGrouped.Count > 0;
-            return retVal;
+            return ProhibitedItemsGrouped != null && ProhibitedItemsGrouped.Count > 0;
          }
       }
 

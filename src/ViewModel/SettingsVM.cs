@@ -70,8 +70,7 @@ namespace ZalroVel.ViewModel
       {
          get
          {
-            bool retVal = SchoolAccounts != null && SchoolAccounts.Count > 0;
-            return retVal;
+            return SchoolAccounts != null && SchoolAccounts.Count > 0;
          }
       }
 
