@@ -111,7 +111,7 @@ namespace ZalroVel
 			base.OnViewAppearing ();
 			// On phones the edit view covers the list, so returning to it ends editing. On tablets
 			// the edit state is kept.
-			if (Xamarin.Forms.Device.Idiom == TargetIdiom.Phone) {
+			if (Device.Idiom == TargetIdiom.Phone) {
 				IsEditing = false;
 			}
 

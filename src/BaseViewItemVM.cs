@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using XLabs.Forms.Mvvm;
 using Xamarin.Forms;
 using XLabs;
@@ -15,7 +16,7 @@ namespace ZalroVel
 			EditCmd = new RelayCommand(async () => await Edit(), () => CanEdit());
 		}
 
-		public virtual async System.Threading.Tasks.Task Edit()
+		public virtual async Task Edit()
 		{
         }
 

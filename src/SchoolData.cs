@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -30,7 +31,7 @@ namespace ZalroVel
         /// Finds schools by name and returns the raw list from the service. No ResponseCode check
         /// is made here, so an empty or null list is passed straight to the caller.
         /// </summary>
-        public async Task<System.Collections.Generic.List<SchoolSearchResult>> Search(string name)
+        public async Task<List<SchoolSearchResult>> Search(string name)
         {
             var request = new SchoolSearchRequest();
 
@@ -53,7 +54,7 @@ namespace ZalroVel
 
             var responseString = await response.Content.ReadAsStringAsync();
 
-            return JsonConvert.DeserializeObject<System.Collections.Generic.List<SchoolSearchResult>>(responseString);
+            return JsonConvert.DeserializeObject<List<SchoolSearchResult>>(responseString);
         }
 
         /// <summary>
@@ -144,7 +145,7 @@ namespace ZalroVel
         /// Lists the student accounts linked to a profile. From here on, every call sends ProfileId
         /// and AuthKey from a previous login or registration.
         /// </summary>
-        public async Task<System.Collections.Generic.List<Student>> StudentList(string serviceUrl, string profileId, string authKey)
+        public async Task<List<Student>> StudentList(string serviceUrl, string profileId, string authKey)
         {
             var request = new StudentListRequest();
 
@@ -277,7 +278,7 @@ namespace ZalroVel
         /// Pages through an account's transactions. Offset is the number of rows to skip and fetch
         /// is the page size, so offset 20 with fetch 10 asks for rows 21 to 30.
         /// </summary>
-        public async Task<System.Collections.Generic.List<TransactionData>> Transactions(string serviceUrl, string profileId, string authKey, string accountId, int offset, int fetch)
+        public async Task<List<TransactionData>> Transactions(string serviceUrl, string profileId, string authKey, string accountId, int offset, int fetch)
         {
             var request = new TransactionRequest();
 
@@ -379,7 +380,7 @@ namespace ZalroVel
         /// <summary>
         /// Lists messages for one student account.
         /// </summary>
-        public async Task<System.Collections.Generic.List<MessageData>> Messages(string serviceUrl, string profileId, string authKey, string accountId)
+        public async Task<List<MessageData>> Messages(string serviceUrl, string profileId, string authKey, string accountId)
         {
             var request = new MessageListRequest();
 
@@ -477,7 +478,7 @@ namespace ZalroVel
         /// <summary>
         /// Lists the items currently blocked for an account.
         /// </summary>
-        public async Task<System.Collections.Generic.List<ProhibitedItemData>> ProhibitedItems(string serviceUrl, string profileId, string authKey, string accountId)
+        public async Task<List<ProhibitedItemData>> ProhibitedItems(string serviceUrl, string profileId, string authKey, string accountId)
         {
             var request = new ProhibitedItemsListRequest();
 
@@ -511,7 +512,7 @@ namespace ZalroVel
         /// the add call fails, the remove call is never sent. If the remove call fails, the adds
         /// have already been applied, so the two lists are not applied atomically.
         /// </summary>
-        public async Task ModifyProhibitedItems(string serviceUrl, string profileId, string authKey, string accountId, System.Collections.Generic.List<int> addItems, System.Collections.Generic.List<int> deleteItems)
+        public async Task ModifyProhibitedItems(string serviceUrl, string profileId, string authKey, string accountId, List<int> addItems, List<int> deleteItems)
         {
             var request = new ModifyProhibitedItemsRequest();
 
@@ -719,7 +720,7 @@ namespace ZalroVel
         /// <summary>
         /// Lists canteen menus available to an account.
         /// </summary>
-        public async Task<System.Collections.Generic.List<MenuData>> MenuList(string serviceUrl, string profileId, string authKey, string accountId)
+        public async Task<List<MenuData>> MenuList(string serviceUrl, string profileId, string authKey, string accountId)
         {
             var request = new MenuListRequest();
 
@@ -751,7 +752,7 @@ namespace ZalroVel
         /// <summary>
         /// Lists the items on one menu.
         /// </summary>
-        public async Task<System.Collections.Generic.List<MenuItemData>> MenuItems(string serviceUrl, string profileId, string authKey, string accountId, string menuId)
+        public async Task<List<MenuItemData>> MenuItems(string serviceUrl, string profileId, string authKey, string accountId, string menuId)
         {
             var request = new MenuItemsRequest();
 
@@ -785,7 +786,7 @@ namespace ZalroVel
         /// Submits a batch of canteen orders for one account in a single post. The whole list
         /// either succeeds or throws on a non-"0" code.
         /// </summary>
-        public async Task SubmitOrders(string serviceUrl, string profileId, string authKey, string accountId, System.Collections.Generic.List<SaveOrderData> orders)
+        public async Task SubmitOrders(string serviceUrl, string profileId, string authKey, string accountId, List<SaveOrderData> orders)
         {
             var request = new SubmitOrderRequest();
 
@@ -816,7 +817,7 @@ namespace ZalroVel
         /// <summary>
         /// Lists existing orders for an account on one menu.
         /// </summary>
-        public async Task<System.Collections.Generic.List<LoadOrderData>> ListOrders(string serviceUrl, string profileId, string authKey, string accountId, string menuId)
+        public async Task<List<LoadOrderData>> ListOrders(string serviceUrl, string profileId, string authKey, string accountId, string menuId)
         {
             var request = new ListOrdersRequest();
 
@@ -995,7 +996,7 @@ namespace ZalroVel
         {
         }
 
-        public System.Collections.Generic.List<Student> Accounts { get; set; }
+        public List<Student> Accounts { get; set; }
     }
 
     public class NewStudentRequest : SecureRequest
@@ -1094,7 +1095,7 @@ namespace ZalroVel
         {
         }
 
-        public System.Collections.Generic.List<TransactionData> Transactions { get; set; }
+        public List<TransactionData> Transactions { get; set; }
     }
 
     public class TransferRequest : SecureRequest
@@ -1167,7 +1168,7 @@ namespace ZalroVel
         {
         }
 
-        public System.Collections.Generic.List<MessageData> Messages { get; set; }
+        public List<MessageData> Messages { get; set; }
     }
 
     public class AddMessageRequest : SecureRequest
@@ -1237,7 +1238,7 @@ namespace ZalroVel
         {
         }
 
-        public System.Collections.Generic.List<ProhibitedItemData> ProhibitedItems { get; set; }
+        public List<ProhibitedItemData> ProhibitedItems { get; set; }
     }
 
     /// <summary>
@@ -1251,7 +1252,7 @@ namespace ZalroVel
 
         public string AccountId { get; set; }
 
-        public System.Collections.Generic.List<int> ProhibitedItems { get; set; }
+        public List<int> ProhibitedItems { get; set; }
 
         public ModifyProhibitedItemsRequest()
         {
@@ -1419,7 +1420,7 @@ namespace ZalroVel
         {
         }
 
-        public System.Collections.Generic.List<MenuData> Menus { get; set; }
+        public List<MenuData> Menus { get; set; }
     }
 
     public class MenuItemsRequest : SecureRequest
@@ -1443,7 +1444,7 @@ namespace ZalroVel
         {
         }
 
-        public System.Collections.Generic.List<MenuItemData> Items { get; set; }
+        public List<MenuItemData> Items { get; set; }
     }
 
     public class SubmitOrderRequest : SecureRequest
@@ -1454,7 +1455,7 @@ namespace ZalroVel
 
         public string AccountId { get; set; }
 
-        public System.Collections.Generic.List<SaveOrderData> Orders { get; set; }
+        public List<SaveOrderData> Orders { get; set; }
 
         public SubmitOrderRequest()
         {
@@ -1489,7 +1490,7 @@ namespace ZalroVel
         {
         }
 
-        public System.Collections.Generic.List<LoadOrderData> Orders { get; set; }
+        public List<LoadOrderData> Orders { get; set; }
     }
 
     public class CancelOrderRequest : SecureRequest

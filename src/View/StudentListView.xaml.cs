@@ -19,7 +19,7 @@ namespace ZalroVel
 		{
 			var vm = BindingContext as StudentListVM;
 			SchoolButtons.Children.Clear ();
-			foreach (var school in ZalroVel.Models.CurrentSettings.UniqueInstance.Schools)
+			foreach (var school in CurrentSettings.UniqueInstance.Schools)
 			{
 				SchoolButtons.Children.Add (new Button
 				{

@@ -49,7 +49,7 @@ namespace ZalroVel.ViewModel
       {
       }
 
-      public override async Task LoadData ( object parameter, System.Action<object> callback )
+      public override async Task LoadData ( object parameter, Action<object> callback )
       {
          await base.LoadData ( parameter, callback );
 

@@ -54,7 +54,7 @@ namespace ZalroVel.ViewModel
          MessageTypes.Add ( new BaseInfo { Id = "2", Name = "Alert Message" } );
       }
 
-      public override async Task LoadData ( object parameter, System.Action<object> callback )
+      public override async Task LoadData ( object parameter, Action<object> callback )
       {
          await base.LoadData ( parameter, callback );
 

@@ -106,7 +106,7 @@ namespace ZalroVel.ViewModel
          ClearMessagePage ();
       }
 
-      async void HandleMessageCancelled ( object sender, System.EventArgs e )
+      async void HandleMessageCancelled ( object sender, EventArgs e )
       {
          await CloseDetailModalPage ();
          ClearMessagePage ();

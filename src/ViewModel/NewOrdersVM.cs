@@ -91,21 +91,21 @@ namespace ZalroVel.ViewModel
 		}
 
 		private async Task PrepareMenuItems() {
-			if(ZalroVel.Models.CurrentSettings.UniqueInstance.CurrentConfig == null || string.IsNullOrWhiteSpace(ZalroVel.Models.CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl))
+			if(CurrentSettings.UniqueInstance.CurrentConfig == null || string.IsNullOrWhiteSpace(CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl))
 			{
 				UserDialogs.Instance.Alert ("Cannot determine how to connect to the school", "Error", "Ok");
 				return;
 			}
 
-			var account = ZalroVel.Models.CurrentSettings.UniqueInstance.Schools.FirstOrDefault(x => x.ProfileId == ZalroVel.Models.CurrentSettings.UniqueInstance.CurrentProfileId);
+			var account = CurrentSettings.UniqueInstance.Schools.FirstOrDefault(x => x.ProfileId == CurrentSettings.UniqueInstance.CurrentProfileId);
 			if(account != null) {
 				UserDialogs.Instance.ShowLoading ("Getting Menu Items!");
 				try {
 					SchoolData rest = new SchoolData ();
-					var menu = ZalroVel.Models.CurrentSettings.UniqueInstance.CurrentMenu;
+					var menu = CurrentSettings.UniqueInstance.CurrentMenu;
 					// Fetched items are stored on the shared current menu, and later order editing
 					// builds its item lists from that menu.
-					var items = await rest.MenuItems(ZalroVel.Models.CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl, ZalroVel.Models.CurrentSettings.UniqueInstance.CurrentProfileId, account.AuthKey, ZalroVel.Models.CurrentSettings.UniqueInstance.CurrentStudent.AccountId, ZalroVel.Models.CurrentSettings.UniqueInstance.CurrentMenu.Id);
+					var items = await rest.MenuItems(CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl, CurrentSettings.UniqueInstance.CurrentProfileId, account.AuthKey, CurrentSettings.UniqueInstance.CurrentStudent.AccountId, CurrentSettings.UniqueInstance.CurrentMenu.Id);
 					menu.MenuItems = items;
 					NotifyPropertyChanged ("");
 				}
@@ -154,7 +154,7 @@ namespace ZalroVel.ViewModel
 			// Menus and items are seeded only the first time an order is opened; a previously
 			// saved order keeps its own quantities.
 			if (tmpOrder.OrderMenus.Count == 0) {
-				var menu = ZalroVel.Models.CurrentSettings.UniqueInstance.CurrentMenu;
+				var menu = CurrentSettings.UniqueInstance.CurrentMenu;
 				// A menu with no options gets a single group named after the menu itself;
 				// otherwise there is one group per option, each carrying that option's surcharge.
 				if (menu.Options.Count == 0) {

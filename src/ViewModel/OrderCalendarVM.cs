@@ -204,7 +204,7 @@ namespace ZalroVel.ViewModel
 					{
 						if (calendarDay.CalendarDate < minDate)
 							calendarDay.AvailableDay = false;
-						else if (calendarDay.CalendarDate == minDate && System.DateTime.Now.TimeOfDay > menu.CutoffTime.TimeOfDay)
+						else if (calendarDay.CalendarDate == minDate && DateTime.Now.TimeOfDay > menu.CutoffTime.TimeOfDay)
 							calendarDay.AvailableDay = false;
 						else if (calendarDay.CalendarDate > maxDate)
 							calendarDay.AvailableDay = false;

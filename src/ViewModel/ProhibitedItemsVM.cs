@@ -86,7 +86,7 @@ namespace ZalroVel.ViewModel
          ProhibitedItems = new ObservableCollection<ProhibitedItemData> ();
       }
 
-      public override async Task LoadData ( object parameter, System.Action<object> callback )
+      public override async Task LoadData ( object parameter, Action<object> callback )
       {
          await base.LoadData ( parameter, callback );
          await PrepareData ();
@@ -166,7 +166,7 @@ namespace ZalroVel.ViewModel
          ClearEditPage ();
       }
 
-      async void HandleEditCancelled ( object sender, System.EventArgs e )
+      async void HandleEditCancelled ( object sender, EventArgs e )
       {
          await CloseDetailModalPage ();
          ClearEditPage ();

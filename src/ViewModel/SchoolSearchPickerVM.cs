@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using ZalroVel.Controls;
@@ -11,11 +13,11 @@ namespace ZalroVel.ViewModel
 	/// </summary>
 	public class SchoolSearchPickerVM : BaseSearchPickerVM
 	{
-		public System.Collections.ObjectModel.ObservableCollection<SchoolSearchResult> SearchResults { get; set; }
+		public ObservableCollection<SchoolSearchResult> SearchResults { get; set; }
 
 		public SchoolSearchPickerVM () : base ()
 		{
-			SearchResults = new System.Collections.ObjectModel.ObservableCollection<SchoolSearchResult> ();
+			SearchResults = new ObservableCollection<SchoolSearchResult> ();
 		}
 
 		public async override Task DoSearch ()
@@ -29,7 +31,7 @@ namespace ZalroVel.ViewModel
 				SchoolData schoolData = new SchoolData ();
 				var results = await schoolData.Search (SearchText);
 				SearchResults.Clear ();
-				foreach (var result in results ?? new System.Collections.Generic.List<SchoolSearchResult> ())
+				foreach (var result in results ?? new List<SchoolSearchResult> ())
 					SearchResults.Add (result);
 				NotifyPropertyChanged ("");
 			} catch (Exception ex) {

@@ -23,7 +23,7 @@ namespace ZalroVel.ViewModel
 		private Page topupPage;
 		private ImageSource barcodeImageSource;
 		private IBarcodeService barcodeService;
-		private ZXing.Common.EncodingOptions barcodeOptions;
+		private EncodingOptions barcodeOptions;
 
 		public RelayCommand TopupCmd { get; set; }
 		public RelayCommand MoreCmd { get; set; }
@@ -39,7 +39,7 @@ namespace ZalroVel.ViewModel
 				NotifyPropertyChanged("BarcodeImageSource");
 			}
 		}
-		public ZXing.Common.EncodingOptions BarcodeOptions
+		public EncodingOptions BarcodeOptions
 		{
 			get { return barcodeOptions; }
 			set
@@ -75,7 +75,7 @@ namespace ZalroVel.ViewModel
 			await base.LoadData(parameter, callback);
 			// Assigned to the field, so no change notification is raised; the final
 			// NotifyPropertyChanged("") publishes it together with Item.
-			barcodeOptions = new ZXing.Common.EncodingOptions
+			barcodeOptions = new EncodingOptions
 			{
 				Width = 300,
 				Height = 100,

@@ -3,6 +3,7 @@ using ZalroVel.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using XLabs;
 
 namespace ZalroVel.ViewModel
@@ -74,7 +75,7 @@ namespace ZalroVel.ViewModel
 			ViewTermsCmd = new RelayCommand (async () => await ViewTerms (), () => true);
 		}
 
-		public override async System.Threading.Tasks.Task LoadData (object parameter, Action<object> callback)
+		public override async Task LoadData (object parameter, Action<object> callback)
 		{
 			await base.LoadData (parameter, callback);
 			await PrepareData ();
@@ -82,12 +83,12 @@ namespace ZalroVel.ViewModel
 			NotifyPropertyChanged ("");
 		}
 
-		async System.Threading.Tasks.Task PrepareData ()
+		async Task PrepareData ()
 		{ 
 			// Without a service URL there is nowhere to call, so the user is told and nothing
 			// loads.
 			if (CurrentSettings.UniqueInstance.CurrentConfig == null || string.IsNullOrWhiteSpace (CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl)) {
-				Acr.UserDialogs.UserDialogs.Instance.Alert ("Cannot determine how to connect to the school", "Error", "Ok");
+				UserDialogs.Instance.Alert ("Cannot determine how to connect to the school", "Error", "Ok");
 				return;
 			}
 			var schoolAccount = CurrentSettings.UniqueInstance.Schools.FirstOrDefault (x => x.ProfileId == CurrentSettings.UniqueInstance.CurrentProfileId);
@@ -117,7 +118,7 @@ namespace ZalroVel.ViewModel
 			}
 		}
 
-		public async override System.Threading.Tasks.Task Save ()
+		public async override Task Save ()
 		{
 			// Validation runs before any connection check, so invalid input never reaches the
 			// service. Each error is listed on its own line.
@@ -152,12 +153,12 @@ namespace ZalroVel.ViewModel
 			}
 		}
 
-		public async override System.Threading.Tasks.Task Cancel ()
+		public async override Task Cancel ()
 		{
 			OnDataCancelled ();
 		}
 
-		async System.Threading.Tasks.Task ViewTerms ()
+		async Task ViewTerms ()
 		{
 			await ShowDetailPage<InfoVM> ("Terms", null, true);
 		}

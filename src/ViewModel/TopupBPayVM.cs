@@ -2,6 +2,7 @@ using Acr.UserDialogs;
 using ZalroVel.Models;
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace ZalroVel.ViewModel
 {
@@ -17,16 +18,16 @@ namespace ZalroVel.ViewModel
 			Item = new TopupBPayItem ();
 		}
 
-		public async override System.Threading.Tasks.Task LoadData (object parameter, Action<object> callback)
+		public async override Task LoadData (object parameter, Action<object> callback)
 		{
 			base.LoadData (parameter, callback);
 			await PrepareData ();
 		}
 
-		async System.Threading.Tasks.Task PrepareData ()
+		async Task PrepareData ()
 		{
 			if (CurrentSettings.UniqueInstance.CurrentConfig == null || string.IsNullOrWhiteSpace (CurrentSettings.UniqueInstance.CurrentConfig.ServiceUrl)) {
-				Acr.UserDialogs.UserDialogs.Instance.Alert ("Cannot determine how to connect to the school", "Error", "Ok");
+				UserDialogs.Instance.Alert ("Cannot determine how to connect to the school", "Error", "Ok");
 				return;
 			}
 			var schoolAccount = CurrentSettings.UniqueInstance.Schools.FirstOrDefault (x => x.ProfileId == CurrentSettings.UniqueInstance.CurrentProfileId);
@@ -49,7 +50,7 @@ namespace ZalroVel.ViewModel
 			}
 		}
 
-		async System.Threading.Tasks.Task ViewTerms ()
+		async Task ViewTerms ()
 		{
 			await ShowDetailPage<InfoVM> ("Terms", null, true);
 		}
