@@ -9,7 +9,7 @@ using ZalroVel.Models;
 
 namespace ZalroVel.Tests
 {
-    /// <summary>Jobs 10 to 19: the account page and what its Top Up and More buttons open.</summary>
+    /// <summary>The account page and what its Top Up and More buttons open.</summary>
     public class AccountTests : AppTest
     {
         private static readonly string NextYear = (DateTime.Today.Year + 1).ToString();

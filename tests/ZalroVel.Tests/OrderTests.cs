@@ -11,7 +11,7 @@ using ZalroVel.ViewModel;
 namespace ZalroVel.Tests
 {
     /// <summary>
-    /// Jobs 20-23: the menu list, the order calendar's rules, new orders with their totals and
+    /// The menu list, the order calendar's rules, new orders with their totals and
     /// submission, and cancelling existing orders.
     /// </summary>
     public class OrderTests : AppTest
