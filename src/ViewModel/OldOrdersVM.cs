@@ -14,7 +14,7 @@ using XLabs.Platform.Services;
 namespace ZalroVel.ViewModel
 {
     /// <summary>
-    /// Lists existing orders for the current student and lets processed-or-not orders be cancelled.
+    /// Lists existing orders for the current student and lets those not yet processed be cancelled.
     /// </summary>
     public class OldOrdersVM : BaseVM
     {
