@@ -12,11 +12,7 @@ namespace ZalroVel.ViewModel
     /// </summary>
     public class AuditVM : BaseVM
     {
-        private WebViewSource webViewSource
-        {
-            get;
-            set;
-        }
+        private WebViewSource webViewSource;
 
         public WebViewSource WebViewSource
         {

@@ -14,11 +14,7 @@ namespace ZalroVel.ViewModel
    /// </summary>
    public class InfoVM : BaseVM
    {
-      private WebViewSource webViewSource
-      {
-         get;
-         set;
-      }
+      private WebViewSource webViewSource;
 
       public WebViewSource WebViewSource
       {

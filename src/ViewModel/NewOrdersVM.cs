@@ -15,7 +15,7 @@ namespace ZalroVel.ViewModel
 	/// </summary>
 	public class NewOrdersVM : BaseVM
 	{
-		private decimal totalOrdersAmt { get; set; }
+		private decimal totalOrdersAmt;
 
 		private Order _selectedItem;
 		private Page editOrderPage;

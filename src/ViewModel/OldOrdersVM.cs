@@ -25,7 +25,7 @@ namespace ZalroVel.ViewModel
         /// <summary>
         /// Never assigned in this class, so TotalOrdersAmt stays 0.
         /// </summary>
-        private decimal totalOrdersAmt { get; set; }
+        private decimal totalOrdersAmt;
 
         public RelayCommand SelectSearchItemCmd { get; set; }
         public RelayCommand SaveCmd { get; set; }
