@@ -62,7 +62,7 @@ public static class SchoolServer
     static void Map(WebApplication app, Store store, string? statePath)
     {
         // With a state file, the state is written there whenever a call leaves it changed.
-        var saved = JsonSerializer.Serialize(store);
+        var saved = statePath == null ? null : JsonSerializer.Serialize(store);
         void Save()
         {
             if (statePath == null) return;
